@@ -12,7 +12,7 @@ public class CorrectionV4DBOperationTests
     {
         string path = Path.GetTempPath() + Path.GetRandomFileName();
         Assert.True(OpenDB(path));
-        Assert.True(SetDBInfo(DatabaseDBType.Chroma, 2, 3, new uint[] { 16, 64 }, new uint[] { 32 }, "A", 1));
+        Assert.True(SetDBInfo(DatabaseDBType.Brightness, 2, 3, new uint[] { 16, 64 }, new uint[] { 32 }, "A", 1));
         return path;
     }
 
@@ -43,10 +43,10 @@ public class CorrectionV4DBOperationTests
     public void GetDBInfoGivesTheScreenAskedForOrTheFirst()
     {
         NewDB();
-        Assert.True(SetDBInfo(DatabaseDBType.Brightness, 5, 4, new uint[] { 8 }, new uint[0], "B"));
+        Assert.True(SetDBInfo(DatabaseDBType.Chroma, 5, 4, new uint[] { 8 }, new uint[0], "B"));
         Assert.True(WriteCoefs("B", 0, 0, 1, 1, new byte[2], CoefType.Correction_SELF));
         Assert.True(GetDBInfo(out CommonDBInfo info, "B"));
-        Assert.Equal((DatabaseDBType.Brightness, 4, 5, 1, 0), (info.DatabaseDBType, info.Width, info.Height, info.LayerIntervalLen, info.SelfLayerIntervalLen));
+        Assert.Equal((DatabaseDBType.Chroma, 4, 5, 1, 0), (info.DatabaseDBType, info.Width, info.Height, info.LayerIntervalLen, info.SelfLayerIntervalLen));
         Assert.Equal(new[] { CoefType.Correction_SELF }, info.TypeList);
         Assert.Equal(new[] { "A", "B" }, info.ScreenList);
         Assert.True(GetDBInfo(out info, ""));
