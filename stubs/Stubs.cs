@@ -138,7 +138,7 @@ namespace Nova.LCT.Correction.CorrectionCoefAnalysis
             return levels?.Select((g, i) => (byte)(g - (i == 0 ? 0 : levels[i - 1]))).ToArray();
         }
 
-        private static bool Inside(Screen screen, long x, long y, long width, long height)
+        private static bool Inside(Screen screen, int x, int y, int width, int height)
         {
             return x >= 0 && y >= 0 && x + width <= screen.Width && y + height <= screen.Height;
         }
