@@ -17,5 +17,5 @@ if (!GetDBInfo(out CommonDBInfo info))
 }
 string screen = info.ScreenList[0];
 ReadCoefs(screen, CoefType2.Brightness, 0, 0, info.Width, info.Height, out ushort[] coefs);
-Console.WriteLine($"{screen}: {info.Width} x {info.Height}, {info.DatabaseDBType}: {string.Join(" ", coefs)}");
+Console.WriteLine($"{screen}: {info.Width} x {info.Height}, {info.DatabaseDBType}: {string.Join(" ", coefs ?? [])}");
 return CloseDB() ? 0 : 1;
