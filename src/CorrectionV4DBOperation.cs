@@ -97,9 +97,9 @@ namespace CorrectionCoefAnalysis
         {
             return _coefAnalysis.WriteCoefs(screenID,startX, startY, width, height, coef, coefType);
         }
-        public static bool GetLayerInterval(string screenID, out int[] grayScaleList, out byte[] grayIntervalList, out int[] graySelfScaleList, out byte[] graySelfIntervalListout, out int colorMode)
+        public static bool GetLayerInterval(string screenID, out int[] grayScaleList, out byte[] grayIntervalList, out int[] graySelfScaleList, out byte[] graySelfIntervalList, out int colorMode)
         {
-            return _coefAnalysis.GetLayerInterval(screenID, out grayScaleList, out grayIntervalList, out graySelfScaleList, out graySelfIntervalListout, out colorMode);
+            return _coefAnalysis.GetLayerInterval(screenID, out grayScaleList, out grayIntervalList, out graySelfScaleList, out graySelfIntervalList, out colorMode);
         }
         /// <summary>
         /// Correction_SELF coefficients go through a separate self-layer update, and coefType is
